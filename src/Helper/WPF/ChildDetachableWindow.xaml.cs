@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms.Integration;
-using TorleLin.WPF;
 using System.Windows.Interop;
 
 namespace TorleLin.Helper.WPF

@@ -11,11 +11,23 @@ namespace TorleLin.Helper.WPF
     /// </summary>
     public class ColorPickerPopupButton : XamColorPicker
     {
+        /// <summary>
+        /// Occurs when the picked color changes.
+        /// </summary>
+        public event ColorChangedHandler ColorChanged;
+
         public ColorPickerPopupButton()
         {
             this.Palettes = ColorPickerPalettes.Standard;
             this.MouseEnter += new System.Windows.Input.MouseEventHandler(ColorPickerPopupButton_MouseEnter);
             this.MouseLeave += new System.Windows.Input.MouseEventHandler(ColorPickerPopupButton_MouseLeave);
+            this.SelectedColorChanged += new RoutedPropertyChangedEventHandler<Color>(ColorPickerPopupButton_SelectedColorChanged);
+        }
+
+        void ColorPickerPopupButton_SelectedColorChanged(object sender, RoutedPropertyChangedEventArgs<Color> e)
+        {
+            if (ColorChanged != null)
+                ColorChanged(e.NewValue);
         }
 
         void ColorPickerPopupButton_MouseEnter(object sender, System.Windows.Input.MouseEventArgs e)

@@ -104,7 +104,7 @@ namespace TorleLin.Helper.WPF
                         return true;
                     }
 
-                    if (resultObject is Visual || resultObject is System.Windows.Media.Media3D.Visual3D)
+                    if (resultObject is System.Windows.Media.Visual || resultObject is System.Windows.Media.Media3D.Visual3D)
                     {
                         resultObject = VisualTreeHelper.GetParent(resultObject);
                     }

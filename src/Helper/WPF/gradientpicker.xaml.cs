@@ -163,6 +163,7 @@ namespace TorleLin.Helper.WPF
 			Color color = GetPixelColor();
 
             AddSlider(position, color);
+            GenerateBrush();
         }
 		#endregion
 

@@ -11,7 +11,6 @@ namespace TorleLin.HostContract.Media
 {
     public sealed class MiveLiaRadioGenre : RadioGenre
     {
-        private XmlCustomContext _context;
         private XmlEncrypter _xmlEncrypter = Host.CreateEncrypter();
         public String DBFile;
         public MiveLiaRadioGenre(String dbFile, String title)
@@ -32,6 +31,15 @@ namespace TorleLin.HostContract.Media
             _isLoaded = true;
 
             Radios.Clear();
+
+            // load the standard db file saved by SaveChanges
+            if (File.Exists(Host.SettingsService.CachePath + DBFile))
+            {
+                foreach (XmlNode node in LoadXmlDatabase(Host.SettingsService.CachePath).SelectNodes("/db/Radio"))
+                {
+                    Radios.Add(LoadXmlRadio(node));
+                }
+            }
 
             AutoUpdate();
         }

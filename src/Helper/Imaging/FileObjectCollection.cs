@@ -1,0 +1,11 @@
+using System.Collections.ObjectModel;
+
+namespace TorleLin.Helper.Imaging
+{
+    /// <summary>
+    /// The elements of a structured storage, in the order they were found.
+    /// </summary>
+    public class FileObjectCollection : Collection<FileObject>
+    {
+    }
+}

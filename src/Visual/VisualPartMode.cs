@@ -1,0 +1,10 @@
+namespace TorleLin.Visual
+{
+    /// <summary>
+    /// The display mode of a <see cref="VisualPart"/>.
+    /// </summary>
+    public enum VisualPartMode
+    {
+        Normal
+    }
+}
