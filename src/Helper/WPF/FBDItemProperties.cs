@@ -26,11 +26,6 @@ namespace TorleLin.Helper.WPF
 
         #region Accessors
 
-        public static bool GetIsCanceled(DependencyObject element)
-        {
-            return (bool)element.GetValue(IsCanceledProperty);
-        }
-
         public static void SetIsCanceled(DependencyObject element, bool value)
         {
             element.SetValue(IsCanceledProperty, value);
@@ -53,11 +48,6 @@ namespace TorleLin.Helper.WPF
         /// <summary>
         /// True while the item's subfolders are being listed on a pool thread.
         /// </summary>
-        public static bool GetIsLoading(DependencyObject element)
-        {
-            return (bool)element.GetValue(IsLoadingProperty);
-        }
-
         public static void SetIsLoading(DependencyObject element, bool value)
         {
             element.SetValue(IsLoadingProperty, value);
