@@ -13,6 +13,7 @@ namespace TorleLin.Helper.Imaging
 
         public const int STGM_READ = 0x00000000;
         public const int STGM_SHARE_EXCLUSIVE = 0x00000010;
+        public const int STGM_SHARE_DENY_WRITE = 0x00000020;
 
         /// <summary>
         /// Passed to IStream.Stat so that no element name is returned.

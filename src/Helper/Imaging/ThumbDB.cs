@@ -34,9 +34,9 @@ namespace TorleLin.Helper.Imaging
         /// <returns>The JPEG held in the entry's stream.</returns>
         public Image GetThumbnailImage(string fileName)
         {
-            // Every element is opened in exclusive share mode, so all of them are released before
-            // returning to let the next video of the folder open the same file.
-            Interop.IStorage root = Interop.StgOpenStorage(_path, null, Interop.STGM_READ | Interop.STGM_SHARE_EXCLUSIVE, IntPtr.Zero, 0);
+            // The root is opened denying writes only: the wrapper's enumerator holds the file until
+            // the collector frees it, and the next video of the folder must open it beside that.
+            Interop.IStorage root = Interop.StgOpenStorage(_path, null, Interop.STGM_READ | Interop.STGM_SHARE_DENY_WRITE, IntPtr.Zero, 0);
             IBaseStorageWrapper wrapper = new IBaseStorageWrapper();
             try
             {

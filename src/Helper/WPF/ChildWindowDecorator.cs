@@ -34,6 +34,7 @@ namespace TorleLin.Helper.WPF
         private DesktopIcon _desktopIcon;
         private ChildWindowDecoratorState _windowState = ChildWindowDecoratorState.Opened;
         private XmlElement _xmlElement;
+        private bool _isClosed;
 
         public static DependencyProperty TitleProperty;
 
@@ -181,6 +182,7 @@ namespace TorleLin.Helper.WPF
         {
             _desktop = container;
             _closedHandler = handler;
+            _isClosed = false;
 
             this.Loaded += new RoutedEventHandler(ChildWindowDecorator_Loaded);
             _desktop.AddChildWindow(this, _isModal);
@@ -197,6 +199,10 @@ namespace TorleLin.Helper.WPF
         /// </summary>
         public void Close()
         {
+            // A window that is already closed keeps its handler from running twice.
+            if (_isClosed) return;
+            _isClosed = true;
+
             if (_detachableWindow != null)
             {
                 _detachableWindow.OnClose();
@@ -390,7 +396,7 @@ namespace TorleLin.Helper.WPF
             }
 
             _desktop.AddDesktopIcon(_desktopIcon);
-            element.Visibility = Visibility.Hidden;
+            element.Visibility = Visibility.Collapsed;
             _windowState = ChildWindowDecoratorState.Minimized;
             UpdateXml();
         }
