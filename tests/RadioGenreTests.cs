@@ -59,7 +59,7 @@ namespace TorleLin.Tests
             Assert.Equal(RadioSource.User, radio.Source);
             Assert.Equal("Rock & Roll", radio.Genre);
             Assert.Equal("http://one/live", radio.StreamUrl);
-            Assert.Equal(4, radio.Rating);
+            Assert.Equal(0, radio.Rating);
             Assert.Equal(2, radio.Priority);
             Assert.Equal("", radio.PictureUrl);
             Assert.False(Directory.Exists(_cachePath + "autoupdate\\"));

@@ -47,6 +47,10 @@ namespace TorleLin.Tests
             Assert.Equal("05:30", copy.FormattedDuration);
             Assert.Equal("Hero", Assert.Single(copy.Casts).Role);
             Assert.Equal(node.OuterXml, copy.ToXml(new XmlDocument()).OuterXml);
+
+            Video undated = new Video();
+            undated.FromXml(new Video().ToXml(new XmlDocument()));
+            Assert.Equal("01-01-0001", undated.FormattedReleaseDate);
         }
 
         [Fact]
@@ -79,7 +83,7 @@ namespace TorleLin.Tests
             Assert.Equal("05-03-2009", video.FormattedReleaseDate);
 
             video.FormattedReleaseDate = "not a date";
-            Assert.Equal("01-01-01", video.FormattedReleaseDate);
+            Assert.Equal("01-01-0001", video.FormattedReleaseDate);
         }
 
         [Fact]

@@ -5,7 +5,7 @@ namespace TorleLin.Helper.Imaging
 {
     /// <summary>
     /// Windows structured storage declarations from ole32, used to open and walk a compound file
-    /// such as a thumbs.db.
+    /// such as a thumbs.db, and gdi32's DeleteObject.
     /// </summary>
     public static class Interop
     {
@@ -31,6 +31,12 @@ namespace TorleLin.Helper.Imaging
             int grfMode,
             IntPtr snbExclude,
             int reserved);
+
+        /// <summary>
+        /// Frees a GDI object, such as the bitmap handle that Bitmap.GetHbitmap returns.
+        /// </summary>
+        [DllImport("gdi32.dll")]
+        public static extern bool DeleteObject(IntPtr hObject);
 
         [ComImport]
         [Guid("0000000b-0000-0000-C000-000000000046")]

@@ -28,12 +28,11 @@ namespace TorleLin.Helper.Process
         /// <returns></returns>
         public static bool OpenUrl(string url)
         {
-            // The browser path is looked up before the try, so only a failure of Process.Start is
-            // reported as false.
-            String browserPath = GetDefaultBrowserPath();
-
             try
             {
+                // A failed lookup of the browser path is reported as false too.
+                String browserPath = GetDefaultBrowserPath();
+
                 System.Diagnostics.Process.Start(browserPath, url);
             }
             catch (System.Exception)
@@ -50,9 +49,9 @@ namespace TorleLin.Helper.Process
         /// <returns></returns>
         private static string GetDefaultBrowserPath()
         {
-            // The command stored under this key is expected to begin with the quoted executable.
-            // Splitting on quotes and taking index 1 keeps that path, e.g. "\"C:\app\b.exe\" --
-            // \"%1\"" gives C:\app\b.exe.
+            // The command stored under this key begins with the executable. Splitting on quotes and
+            // taking index 1 keeps a quoted path, e.g. "\"C:\app\b.exe\" -- \"%1\"" gives
+            // C:\app\b.exe; an unquoted path runs up to the first space.
             string urlAssociation = @"htmlfile\shell\open\command";
 
             using (RegistryKey browserKey = Registry.ClassesRoot.OpenSubKey(urlAssociation, false))
@@ -61,7 +60,8 @@ namespace TorleLin.Helper.Process
                 string browserPath = (string)browserKey.GetValue(null, null);
 
                 // Trim the value, leaving only the path of the executable
-                return browserPath.Split('\"')[1];
+                string[] parts = browserPath.Split('\"');
+                return parts.Length > 1 ? parts[1] : parts[0].Split(' ')[0];
             }
         }
     }

@@ -62,6 +62,9 @@ namespace TorleLin.Helper.WPF
         public void OnClose()
         {
             griContent.Children.RemoveAt(0);
+            UserControl oUserControl = _decorator.Parent as UserControl;
+            oUserControl.Width = _originalWidth;
+            oUserControl.Height = _originalHeight;
             _decorator.DetachableWindow = null;
             this.Close();           
         }

@@ -217,10 +217,10 @@ namespace TorleLin.Helper.WPF
                 if (i == index)
                     return c;
 
-                // increment...
-                R += cR;
-                G += cG;
-                B += cB;
+                // next step, from the start colour so that no rounding adds up
+                R = _startColor.R + cR * (i + 1);
+                G = _startColor.G + cG * (i + 1);
+                B = _startColor.B + cB * (i + 1);
             }
 
             // Reached only for an index outside 0 to 10.

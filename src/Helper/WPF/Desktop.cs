@@ -185,7 +185,8 @@ namespace TorleLin.Helper.WPF
 
             FrameworkElement frameworkElement = (FrameworkElement)child.Parent;
             ChildWindowsCanvas.Children.Remove(frameworkElement);
-            _contentPresenter.IsEnabled = true;
+            if (child.IsModal)
+                _contentPresenter.IsEnabled = true;
         }
 
         internal void MoveChildWindow(ChildWindowDecorator decorator, Point location)
@@ -874,12 +875,12 @@ namespace TorleLin.Helper.WPF
                 Canvas.SetTop(childControl, this.ChildWindowsCanvas.ActualHeight - 10 - childControl.ActualHeight);
             }
 
-            if (Canvas.GetBottom(childControl) <= 0)
+            if (Canvas.GetTop(childControl) + childControl.ActualHeight <= 0)
             {
                 Canvas.SetTop(childControl, 10);
             }
 
-            if (Canvas.GetRight(childControl) <= 0)
+            if (Canvas.GetLeft(childControl) + childControl.ActualWidth <= 0)
             {
                 Canvas.SetLeft(childControl, 10);
             }
@@ -892,13 +893,13 @@ namespace TorleLin.Helper.WPF
             }
 
             // Icons are pulled back inside the same 10 pixel margin on each side.
-            if (Canvas.GetRight(decorator.DesktopIcon) >= this.ChildWindowsCanvas.ActualWidth)
+            if (Canvas.GetLeft(decorator.DesktopIcon) + decorator.DesktopIcon.ActualWidth >= this.ChildWindowsCanvas.ActualWidth)
             {
                 Canvas.SetLeft(decorator.DesktopIcon,
                     this.ChildWindowsCanvas.ActualWidth - 10 - decorator.DesktopIcon.ActualWidth);
             }
 
-            if (Canvas.GetBottom(decorator.DesktopIcon) >= this.ChildWindowsCanvas.ActualHeight)
+            if (Canvas.GetTop(decorator.DesktopIcon) + decorator.DesktopIcon.ActualHeight >= this.ChildWindowsCanvas.ActualHeight)
             {
                 Canvas.SetTop(decorator.DesktopIcon,
                     this.ChildWindowsCanvas.ActualHeight - 10 - decorator.DesktopIcon.ActualHeight);

@@ -348,11 +348,15 @@ namespace TorleLin.Helper.WPF
 
         private void menuItemDelete_Click(object sender, RoutedEventArgs e)
         {
+            // The menu acts on the folder that was right-clicked, which becomes the selection.
+            ((TreeViewItem)((ContextMenu)((MenuItem)sender).Parent).PlacementTarget).IsSelected = true;
             btnDeleteFolder_Click(null, null);
         }
 
         private void menuItemRename_Click(object sender, RoutedEventArgs e)
         {
+            // The menu acts on the folder that was right-clicked, which becomes the selection.
+            ((TreeViewItem)((ContextMenu)((MenuItem)sender).Parent).PlacementTarget).IsSelected = true;
             FBDValue value = (treeView.SelectedItem as TreeViewItem).Tag as FBDValue;
             QuestionDialog dialog = new QuestionDialog(QuestionDialog.QuestionDialogType.OkCancel, TorleLin.Properties.Globalization.FolderBrowserDialog_EnterFolderName, null, value.Name, null, 350);
             dialog.ShowDialog(TorleLin.HostContract.Host.ApplicationDesktop, OnRename_OnDialogClosed);

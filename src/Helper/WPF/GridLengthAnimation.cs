@@ -31,7 +31,7 @@ namespace TorleLin.Helper.WPF
 
         protected override Freezable CreateInstanceCore()
         {
-            return new GridLengthAnimation(GridUnitType.Pixel);
+            return new GridLengthAnimation(_unitType);
         }
 
         public override System.Type TargetPropertyType

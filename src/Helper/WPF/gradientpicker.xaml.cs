@@ -130,7 +130,8 @@ namespace TorleLin.Helper.WPF
 
 		void slider_KeyUp(object sender, KeyEventArgs e)
 		{
-			DeleteCurrentSlider();
+			if (e.Key == Key.Delete)
+				DeleteCurrentSlider();
 		}
 
 		private void slider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
@@ -176,6 +177,9 @@ namespace TorleLin.Helper.WPF
 		private static extern int GetWindowDC(int hwnd);
 
 		[DllImport("user32")]
+		private static extern int ReleaseDC(int hwnd, int hdc);
+
+		[DllImport("user32")]
 		private static extern int GetCursorPos(out POINT point);
 
 		private struct POINT
@@ -193,6 +197,7 @@ namespace TorleLin.Helper.WPF
 
 			int hdc = GetWindowDC(0);
 			int pixel = GetPixel(hdc, (int)point.X, (int)point.Y);
+			ReleaseDC(0, hdc);
 
 			byte blue = (byte)((pixel >> 16) & 0xff);
 			byte green = (byte)((pixel >> 8) & 0xff);

@@ -6,6 +6,7 @@ using System.Windows.Media.Imaging;
 using System.Windows;
 using System.Windows.Interop;
 using TorleLin.Helper.BusinessObject;
+using TorleLin.Helper.Imaging;
 using System.IO;
 
 namespace TorleLin.HostContract.Media
@@ -127,8 +128,16 @@ namespace TorleLin.HostContract.Media
                     return DefaultBitmapSource;
                 }
 
-                // A new BitmapSource is built on every read.
-                return Imaging.CreateBitmapSourceFromHBitmap(_image.GetHbitmap(), IntPtr.Zero, System.Windows.Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+                // A new BitmapSource is built on every read, and the GDI bitmap it copies is freed.
+                IntPtr hBitmap = _image.GetHbitmap();
+                try
+                {
+                    return Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, System.Windows.Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+                }
+                finally
+                {
+                    Interop.DeleteObject(hBitmap);
+                }
             }
         }
 

@@ -134,9 +134,9 @@ namespace TorleLin.HostContract.Media
                 }
                 xmlDocumentText += " BitRate=\"" + radio.BitRate + "\"";
                 xmlDocumentText += " Genre=\"" + XmlConvert.EncodeLocalName(radio.Genre) + "\"";
-                xmlDocumentText += " Rating=\"4\"";
+                xmlDocumentText += " Rating=\"" + radio.Rating + "\"";
                 xmlDocumentText += " Description=\"" + XmlConvert.EncodeLocalName(radio.Description) + "\"";
-                xmlDocumentText += " PictureUrl=\"\"";
+                xmlDocumentText += " PictureUrl=\"" + XmlConvert.EncodeLocalName(radio.PictureUrl) + "\"";
                 xmlDocumentText += " SiteUrl=\"" + XmlConvert.EncodeLocalName(radio.SiteUrl) + "\"";
                 xmlDocumentText += " StreamUrl=\"" + XmlConvert.EncodeLocalName(radio.StreamUrl) + "\"";
                 xmlDocumentText += " Country=\"" + XmlConvert.EncodeLocalName(radio.Country) + "\"";

@@ -137,7 +137,7 @@ namespace TorleLin.HostContract.Media
                 {
                     // Day-month-year, for example 5 March 2009 gives "05-03-2009". ToXml stores
                     // this string and FromXml reads it back through the setter.
-                    return String.Format("{0:00}-{1:00}-{2:00}", _releaseDate.Day, _releaseDate.Month, _releaseDate.Year);
+                    return String.Format("{0:00}-{1:00}-{2:0000}", _releaseDate.Day, _releaseDate.Month, _releaseDate.Year);
                 }
                 catch { return "- : -"; }
             }
@@ -278,7 +278,15 @@ namespace TorleLin.HostContract.Media
 
         private static BitmapSource LoadBitmap(Bitmap source)
         {
-            return Imaging.CreateBitmapSourceFromHBitmap(source.GetHbitmap(), IntPtr.Zero, System.Windows.Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+            IntPtr hBitmap = source.GetHbitmap();
+            try
+            {
+                return Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, System.Windows.Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+            }
+            finally
+            {
+                Interop.DeleteObject(hBitmap);
+            }
         }
 
         #endregion
