@@ -344,7 +344,7 @@ namespace TorleLin.Device
             {
                 // The comparison ignores case using the current culture, and the first match wins.
                 // A null name throws NullReferenceException.
-                if (data is MediaFolder && ((MediaFolder)data).Title.ToLower() == name.ToLower())
+                if (data is MediaFolder && data.Title.ToLower() == name.ToLower())
                     return data as MediaFolder;
             }
 

@@ -75,10 +75,10 @@ namespace TorleLin.Helper.Imaging
                         {
                             // No separator is inserted, so the children of a storage "B" inside
                             // "A" get the FilePath "AB".
-                            string newBase = BasePath + pStatStg.pwcsName.ToString();
+                            string newBase = BasePath + pStatStg.pwcsName;
                             f.FileStorage = substg;
                             f.FilePath = BasePath;
-                            f.FileName = pStatStg.pwcsName.ToString();
+                            f.FileName = pStatStg.pwcsName;
                             foCollection.Add(f);
                             EnumIStorageObject(substg, newBase);
                         }
@@ -90,7 +90,7 @@ namespace TorleLin.Helper.Imaging
                                            Interop.STGM_READ | Interop.STGM_SHARE_EXCLUSIVE,
                                            0);
                         f.FilePath = BasePath;
-                        f.FileName = pStatStg.pwcsName.ToString();
+                        f.FileName = pStatStg.pwcsName;
                         f.FileStream = strm;
                         foCollection.Add(f);
                         break;

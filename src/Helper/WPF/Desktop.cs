@@ -395,7 +395,7 @@ namespace TorleLin.Helper.WPF
                             _selectionPath.RenderedGeometry.FillContains(icon.BottomLeft(iconLocation)) ||
                             _selectionPath.RenderedGeometry.FillContains(icon.BottomRight(iconLocation)))
                         {
-                            ((DesktopIcon)element).IsSelected = true;
+                            icon.IsSelected = true;
                         }
                     }
                 }
@@ -435,8 +435,8 @@ namespace TorleLin.Helper.WPF
                 // All selected icons move by the same delta, which keeps their relative layout.
                 foreach (FrameworkElement element in _selectedDesktopIcons)
                 {
-                    double x = Canvas.GetLeft((FrameworkElement)element);
-                    double y = Canvas.GetTop((FrameworkElement)element);
+                    double x = Canvas.GetLeft(element);
+                    double y = Canvas.GetTop(element);
 
                     Canvas.SetLeft(element, x + pt.X - _startDrag.X);
                     Canvas.SetTop(element, y + pt.Y - _startDrag.Y);

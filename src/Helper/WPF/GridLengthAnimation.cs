@@ -56,8 +56,7 @@ namespace TorleLin.Helper.WPF
 
         public override object GetCurrentValue(object defaultOriginValue, object defaultDestinationValue, AnimationClock animationClock)
         {
-            GridLength from = ((GridLength)this.GetValue(FromProperty));
-            double fromVal = from.Value;
+            double fromVal = ((GridLength)this.GetValue(FromProperty)).Value;
             double toVal = ((GridLength)this.GetValue(ToProperty)).Value;
 
             // Both branches give the same linear interpolation from From to To. From 100 to 300 at

@@ -67,9 +67,7 @@ namespace TorleLin.HostContract.Media
             }
 
             // update entries
-            XmlDocument doc = LoadXmlDatabase(Host.SettingsService.CachePath + "autoupdate\\");
-            var firstnodes = doc.SelectNodes("/db/Radio");
-            foreach (XmlNode node in firstnodes)
+            foreach (XmlNode node in LoadXmlDatabase(Host.SettingsService.CachePath + "autoupdate\\").SelectNodes("/db/Radio"))
             {
                 Radios.Add(LoadXmlRadio(node));
             }
