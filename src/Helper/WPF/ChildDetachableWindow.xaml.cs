@@ -38,7 +38,7 @@ namespace TorleLin.Helper.WPF
 
                     // The handler reads _decorator, so it is removed here and cannot run after
                     // that reference was cleared.
-                    this.SizeChanged -= new SizeChangedEventHandler(ChildAttachableWindow_SizeChanged);
+                    this.SizeChanged -= new SizeChangedEventHandler(ChildDetachableWindow_SizeChanged);
                     this.Close();
                 }
                 else
@@ -54,7 +54,7 @@ namespace TorleLin.Helper.WPF
                     _decorator.DetachableWindow = this;
                     this.Width = w.ActualWidth;
                     this.Height = w.ActualHeight;
-                    this.SizeChanged += new SizeChangedEventHandler(ChildAttachableWindow_SizeChanged);
+                    this.SizeChanged += new SizeChangedEventHandler(ChildDetachableWindow_SizeChanged);
                 }
             }
         }
@@ -69,7 +69,7 @@ namespace TorleLin.Helper.WPF
             this.Close();           
         }
 
-        void ChildAttachableWindow_SizeChanged(object sender, SizeChangedEventArgs e)
+        void ChildDetachableWindow_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             UserControl oControl = _decorator.Parent as UserControl;
             oControl.Width = this.ActualWidth;

@@ -630,10 +630,10 @@ namespace TorleLin.Helper.WPF
                     double x = gridWidth * (int)(left / gridWidth);
                     double y = gridHeight * (int)(top / gridHeight);
 
-                    List<DesktopIcon> icons2 = IsOverIcon(x, y, i);
+                    List<DesktopIcon> overlappedIcons = IsOverIcon(x, y, i);
                     // If a cell is taken, try the next one down. Past the bottom, wrap to the top
                     // of the next column. The loop ends once a free cell is found.
-                    while (icons2.Count > 0)
+                    while (overlappedIcons.Count > 0)
                     {
                         y += gridHeight;
                         if (y > this.ChildWindowsCanvas.ActualHeight - gridHeight)
@@ -641,7 +641,7 @@ namespace TorleLin.Helper.WPF
                             y = 0;
                             x += gridWidth;
                         }
-                        icons2 = IsOverIcon(x, y, i);
+                        overlappedIcons = IsOverIcon(x, y, i);
                     }
 
                     // Convert the snapped centre back to the icon's top-left corner.
@@ -664,10 +664,10 @@ namespace TorleLin.Helper.WPF
                 if (this.ChildWindowsCanvas.Children[i] is DesktopIcon)
                 {
                     DesktopIcon dI = this.ChildWindowsCanvas.Children[i] as DesktopIcon;
-                    double left2 = Canvas.GetLeft(dI) - offsetX + dI.ActualWidth / 2;
-                    double top2 = Canvas.GetTop(dI) - offsetY + dI.ActualHeight / 2;
+                    double iconLeft = Canvas.GetLeft(dI) - offsetX + dI.ActualWidth / 2;
+                    double iconTop = Canvas.GetTop(dI) - offsetY + dI.ActualHeight / 2;
                     // A cell counts as taken only when the centres match exactly.
-                    if (left == left2 && top == top2)
+                    if (left == iconLeft && top == iconTop)
                     {
                         overlappedIcon.Add(dI);
                     }
@@ -792,11 +792,11 @@ namespace TorleLin.Helper.WPF
             {
                 if (element is Control)
                 {
-                    Control element2 = (Control)element;
-                    if ((mousePosition.X >= Canvas.GetLeft(element2)) &&
-                            (mousePosition.X <= (Canvas.GetLeft(element2) + element2.ActualWidth)) &&
-                            (mousePosition.Y >= Canvas.GetTop(element2)) &&
-                            (mousePosition.Y <= (Canvas.GetTop(element2) + element2.ActualHeight)))
+                    Control control = (Control)element;
+                    if ((mousePosition.X >= Canvas.GetLeft(control)) &&
+                            (mousePosition.X <= (Canvas.GetLeft(control) + control.ActualWidth)) &&
+                            (mousePosition.Y >= Canvas.GetTop(control)) &&
+                            (mousePosition.Y <= (Canvas.GetTop(control) + control.ActualHeight)))
                     {
                         return true;
                     }

@@ -147,26 +147,26 @@ namespace TorleLin.Helper.WPF
             // plus the image size where needed. With point (100,50), offset (8,4) and a 32x32
             // image, TopRight is (140,54). This needs the template applied, because
             // _imgDesktopIcon is only set there.
-            Point _point = _imgDesktopIcon.TransformToAncestor(this).Transform(new Point(0, 0));
-            return new Point(point.X + _point.X, point.Y + _point.Y);
+            Point offset = _imgDesktopIcon.TransformToAncestor(this).Transform(new Point(0, 0));
+            return new Point(point.X + offset.X, point.Y + offset.Y);
         }
 
         internal Point TopRight(Point point)
         {
-            Point _point = _imgDesktopIcon.TransformToAncestor(this).Transform(new Point(0, 0));
-            return new Point(point.X + _point.X + _imgDesktopIcon.ActualWidth, point.Y + _point.Y);
+            Point offset = _imgDesktopIcon.TransformToAncestor(this).Transform(new Point(0, 0));
+            return new Point(point.X + offset.X + _imgDesktopIcon.ActualWidth, point.Y + offset.Y);
         }
 
         internal Point BottomLeft(Point point)
         {
-            Point _point = _imgDesktopIcon.TransformToAncestor(this).Transform(new Point(0, 0));
-            return new Point(point.X + _point.X, point.Y + _point.Y + _imgDesktopIcon.ActualHeight);
+            Point offset = _imgDesktopIcon.TransformToAncestor(this).Transform(new Point(0, 0));
+            return new Point(point.X + offset.X, point.Y + offset.Y + _imgDesktopIcon.ActualHeight);
         }
 
         internal Point BottomRight(Point point)
         {
-            Point _point = _imgDesktopIcon.TransformToAncestor(this).Transform(new Point(0, 0));
-            return new Point(point.X + _point.X + _imgDesktopIcon.ActualWidth, point.Y + _point.Y + _imgDesktopIcon.ActualHeight);
+            Point offset = _imgDesktopIcon.TransformToAncestor(this).Transform(new Point(0, 0));
+            return new Point(point.X + offset.X + _imgDesktopIcon.ActualWidth, point.Y + offset.Y + _imgDesktopIcon.ActualHeight);
         }
 
         #endregion
