@@ -100,7 +100,8 @@ namespace TorleLin.Helper.WPF
             if (treeView.SelectedItem != null)
             {
                 TreeViewItem item = (TreeViewItem)treeView.SelectedItem;
-                FBDValue value = item.Tag as FBDValue;if (value.Type == FBDValueType.Drive)
+                FBDValue value = item.Tag as FBDValue;
+                if (value.Type == FBDValueType.Drive)
                 {
                     // A drive name keeps its trailing separator, as in "C:\". A folder's FullName
                     // has none.
